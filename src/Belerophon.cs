@@ -133,7 +133,7 @@ namespace Belerophon
         /// <summary>
         /// Sub-page of the engineering and reactor panels, shared by both. Null shows the menu.
         /// Engineering uses "SI", "CB" and "CQ"; the reactor uses "Power" and "ODN". A key from the
-        /// other panel matches no case there.
+        /// other panel matches no case there, which then shows only Back.
         /// </summary>
         private string systemSelect = null;
 
@@ -1191,9 +1191,8 @@ namespace Belerophon
         }
 
         /// <summary>
-        /// Reactor panel: the same menu pattern as engineering, with Power and ODN pages. Here Back
-        /// is drawn inside each case, so a key left by the engineering panel shows no page and no
-        /// Back.
+        /// Reactor panel: the same menu pattern as engineering, with Power and ODN pages. As there,
+        /// Back is drawn after the page, so a key left by the engineering panel still offers Back.
         /// </summary>
         private void ReactorCoreManagementWindow_GUI(int ReactorCoreManagementWindowID)
         {
@@ -1218,20 +1217,17 @@ namespace Belerophon
                             GUILayout.Label("Power Drain Subsystems:");
                             LCARSRef.PowSys.PowerGUI("DrainSubSystemsTotal");
                             GUILayout.EndVertical();
-                            if (GUILayout.Button("Back"))
-                            {
-                                systemSelect = null;
-                                LCARSRef.audLib.play("LCARS_engeneeringBeeb", ReactorCoreManagementNode.gameObject, false);
-                            }
                             break;
                         case "ODN":
                             LCARSRef.MODNJ.ODN_GUI("MODNJ");
-                            if (GUILayout.Button("Back"))
-                            {
-                                systemSelect = null;
-                                LCARSRef.audLib.play("LCARS_engeneeringBeeb", ReactorCoreManagementNode.gameObject, false);
-                            }
                             break;
+                    }
+                    // Back is drawn after any sub-page, and also when systemSelect holds a key
+                    // this panel has no case for.
+                    if (GUILayout.Button("Back"))
+                    {
+                        systemSelect = null;
+                        LCARSRef.audLib.play("LCARS_engeneeringBeeb", ReactorCoreManagementNode.gameObject, false);
                     }
                 }
                 else

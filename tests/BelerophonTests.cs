@@ -294,6 +294,19 @@ public class BelerophonTests
     }
 
     [Fact]
+    public void ASubPageKeyLeftByOnePanelDoesNotStrandTheOther()
+    {
+        ship.Drive.gravityEnabled = true;
+        Eva("EngeneeringStation");
+        Gui("Ship Info");
+        Eva("ReactorCoreManagementNode");
+        Assert.EndsWith("Reactor Core Management\n[Back]\nsound LCARS_engeneeringBeeb plays from ReactorCoreManagementNode\n", Gui("Back"));
+        Assert.Contains("[Power Systems]", Gui("Power Systems"));
+        Eva("EngeneeringStation");
+        Assert.EndsWith("Engeneering:\n[Back]\n", Gui());
+    }
+
+    [Fact]
     public void NothingRunsInTheEditor()
     {
         HighLogic.LoadedSceneIsEditor = true;
