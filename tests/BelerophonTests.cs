@@ -56,12 +56,12 @@ public class BelerophonTests
     private void At(string node, float dx)
     {
         var position = ship.Root.FindModelTransform(node).position;
-        ship.Kerbal.rootPart.transform.position = new Vector3(position.x + dx, 0, 0);
+        ship.Goto(new Vector3(position.x + dx, 0, 0));
     }
 
     private void Away()
     {
-        ship.Kerbal.rootPart.transform.position = new Vector3(0, 40, 0);
+        ship.Goto(new Vector3(0, 40, 0));
     }
 
     private static int Count(string said, string line)

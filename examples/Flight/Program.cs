@@ -41,7 +41,7 @@ while ((line = Console.ReadLine()) != null)
             ship.Root.SetHighlight(true);
             break;
         case "goto" when words.Length == 4:
-            ship.Kerbal.rootPart.transform.position = new Vector3(float.Parse(words[1]), float.Parse(words[2]), float.Parse(words[3]));
+            ship.Goto(new Vector3(float.Parse(words[1]), float.Parse(words[2]), float.Parse(words[3])));
             break;
         case "goto" when words.Length == 2:
             ship.Goto(words[1]);

@@ -127,6 +127,11 @@ public class Ship
     /// </summary>
     public void Goto(string node)
     {
-        Kerbal.rootPart.transform.position = Root.FindModelTransform(node).position;
+        Goto(Root.FindModelTransform(node).position);
+    }
+
+    public void Goto(Vector3 point)
+    {
+        Kerbal.rootPart.transform.position = point;
     }
 }
