@@ -180,7 +180,7 @@ namespace Belerophon
 
                         Debug.Log("Belerophon runAnimations:  LandingLegsLower end ");
                         // The leg sound plays once for each animator found, on the vessel.
-                        LCARSRef.audLib.play("Belerophon_LandingLegs", vessel, false);
+                        LCARSRef?.audLib.play("Belerophon_LandingLegs", vessel, false);
                     }
                 }
             }
@@ -201,7 +201,7 @@ namespace Belerophon
                         animator.PlayQueued("LandingLegsRaise");
 
                         Debug.Log("Belerophon runAnimations:  LandingLegsRaise end ");
-                        LCARSRef.audLib.play("Belerophon_LandingLegs", vessel, false);
+                        LCARSRef?.audLib.play("Belerophon_LandingLegs", vessel, false);
                     }
                 }
             }
@@ -237,7 +237,7 @@ namespace Belerophon
                                 animator.PlayQueued("Door1");
 
                                 Debug.Log("Belerophon runAnimations:  Door1 end ");
-                                LCARSRef.audLib.play("Belerophon_smallDoor", vessel.rootPart.FindModelTransform("Door1").gameObject, false);
+                                LCARSRef?.audLib.play("Belerophon_smallDoor", vessel.rootPart.FindModelTransform("Door1").gameObject, false);
                             }
                             break;
                         }
@@ -250,7 +250,7 @@ namespace Belerophon
                                 animator.PlayQueued("Door2");
 
                                 Debug.Log("Belerophon runAnimations:  Door2 end ");
-                                LCARSRef.audLib.play("Belerophon_smallDoor", vessel.rootPart.FindModelTransform("Door2").gameObject, false);
+                                LCARSRef?.audLib.play("Belerophon_smallDoor", vessel.rootPart.FindModelTransform("Door2").gameObject, false);
                             }
                             break;
                         }
@@ -263,7 +263,7 @@ namespace Belerophon
                                 animator.PlayQueued("Door3");
 
                                 Debug.Log("Belerophon runAnimations:  Door3 end ");
-                                LCARSRef.audLib.play("Belerophon_smallDoor", vessel.rootPart.FindModelTransform("Door3").gameObject, false);
+                                LCARSRef?.audLib.play("Belerophon_smallDoor", vessel.rootPart.FindModelTransform("Door3").gameObject, false);
                             }
                             break;
                         }
@@ -276,7 +276,7 @@ namespace Belerophon
                                 animator.PlayQueued("Door4");
 
                                 Debug.Log("Belerophon runAnimations:  Door4 end ");
-                                LCARSRef.audLib.play("Belerophon_smallDoor", vessel.rootPart.FindModelTransform("Door4").gameObject, false);
+                                LCARSRef?.audLib.play("Belerophon_smallDoor", vessel.rootPart.FindModelTransform("Door4").gameObject, false);
                             }
                             break;
                         }
@@ -289,7 +289,7 @@ namespace Belerophon
                                 animator.PlayQueued("Door5");
 
                                 Debug.Log("Belerophon runAnimations:  Door5 end ");
-                                LCARSRef.audLib.play("Belerophon_largeDoor", vessel.rootPart.FindModelTransform("Door5").gameObject, false);
+                                LCARSRef?.audLib.play("Belerophon_largeDoor", vessel.rootPart.FindModelTransform("Door5").gameObject, false);
                             }
                             break;
                         }
@@ -302,7 +302,7 @@ namespace Belerophon
                                 animator.PlayQueued("Door6");
 
                                 Debug.Log("Belerophon runAnimations:  Door6 end ");
-                                LCARSRef.audLib.play("Belerophon_smallDoor", vessel.rootPart.FindModelTransform("Door6").gameObject, false);
+                                LCARSRef?.audLib.play("Belerophon_smallDoor", vessel.rootPart.FindModelTransform("Door6").gameObject, false);
                             }
                             break;
                         }
@@ -315,7 +315,7 @@ namespace Belerophon
                                 animator.PlayQueued("Door8");
 
                                 Debug.Log("Belerophon runAnimations:  Door8 end ");
-                                LCARSRef.audLib.play("Belerophon_smallDoor", vessel.rootPart.FindModelTransform("Door8").gameObject, false);
+                                LCARSRef?.audLib.play("Belerophon_smallDoor", vessel.rootPart.FindModelTransform("Door8").gameObject, false);
                             }
                             break;
                         }
@@ -328,7 +328,7 @@ namespace Belerophon
                                 animator.PlayQueued("Door9");
 
                                 Debug.Log("Belerophon runAnimations:  Door9 end ");
-                                LCARSRef.audLib.play("Belerophon_smallDoor", vessel.rootPart.FindModelTransform("Door9").gameObject, false);
+                                LCARSRef?.audLib.play("Belerophon_smallDoor", vessel.rootPart.FindModelTransform("Door9").gameObject, false);
                             }
                             break;
                         }
@@ -350,7 +350,7 @@ namespace Belerophon
                                 animator.PlayQueued("Door1c");
 
                                 Debug.Log("Belerophon runAnimations:  Door1c end ");
-                                LCARSRef.audLib.play("Belerophon_smallDoor", vessel.rootPart.FindModelTransform("Door1").gameObject, false);
+                                LCARSRef?.audLib.play("Belerophon_smallDoor", vessel.rootPart.FindModelTransform("Door1").gameObject, false);
                             }
                             break;
                         }
@@ -363,7 +363,7 @@ namespace Belerophon
                                 animator.PlayQueued("Door2c");
 
                                 Debug.Log("Belerophon runAnimations:  Door2c end ");
-                                LCARSRef.audLib.play("Belerophon_smallDoor", vessel.rootPart.FindModelTransform("Door2").gameObject, false);
+                                LCARSRef?.audLib.play("Belerophon_smallDoor", vessel.rootPart.FindModelTransform("Door2").gameObject, false);
                             }
                             break;
                         }
@@ -376,7 +376,7 @@ namespace Belerophon
                                 animator.PlayQueued("Door3c");
 
                                 Debug.Log("Belerophon runAnimations:  Door3c end ");
-                                LCARSRef.audLib.play("Belerophon_smallDoor", vessel.rootPart.FindModelTransform("Door3").gameObject, false);
+                                LCARSRef?.audLib.play("Belerophon_smallDoor", vessel.rootPart.FindModelTransform("Door3").gameObject, false);
                             }
                             break;
                         }
@@ -389,7 +389,7 @@ namespace Belerophon
                                 animator.PlayQueued("Door4c");
 
                                 Debug.Log("Belerophon runAnimations:  Door4c end ");
-                                LCARSRef.audLib.play("Belerophon_smallDoor", vessel.rootPart.FindModelTransform("Door4").gameObject, false);
+                                LCARSRef?.audLib.play("Belerophon_smallDoor", vessel.rootPart.FindModelTransform("Door4").gameObject, false);
                             }
                             break;
                         }
@@ -402,7 +402,7 @@ namespace Belerophon
                                 animator.PlayQueued("Door5c");
 
                                 Debug.Log("Belerophon runAnimations:  Door5c end ");
-                                LCARSRef.audLib.play("Belerophon_largeDoor", vessel.rootPart.FindModelTransform("Door5").gameObject, false);
+                                LCARSRef?.audLib.play("Belerophon_largeDoor", vessel.rootPart.FindModelTransform("Door5").gameObject, false);
                             }
                             break;
                         }
@@ -415,7 +415,7 @@ namespace Belerophon
                                 animator.PlayQueued("Door6c");
 
                                 Debug.Log("Belerophon runAnimations:  Door6c end ");
-                                LCARSRef.audLib.play("Belerophon_smallDoor", vessel.rootPart.FindModelTransform("Door6").gameObject, false);
+                                LCARSRef?.audLib.play("Belerophon_smallDoor", vessel.rootPart.FindModelTransform("Door6").gameObject, false);
                             }
                             break;
                         }
@@ -430,7 +430,7 @@ namespace Belerophon
                                 animator.PlayQueued("Door8c");
 
                                 Debug.Log("Belerophon runAnimations:  Door8c end ");
-                                LCARSRef.audLib.play("Belerophon_smallDoor", vessel.rootPart.FindModelTransform("Door8").gameObject, false);
+                                LCARSRef?.audLib.play("Belerophon_smallDoor", vessel.rootPart.FindModelTransform("Door8").gameObject, false);
                             }
                             break;
                         }
@@ -443,7 +443,7 @@ namespace Belerophon
                                 animator.PlayQueued("Door9c");
 
                                 Debug.Log("Belerophon runAnimations:  Door9c end ");
-                                LCARSRef.audLib.play("Belerophon_smallDoor", vessel.rootPart.FindModelTransform("Door9").gameObject, false);
+                                LCARSRef?.audLib.play("Belerophon_smallDoor", vessel.rootPart.FindModelTransform("Door9").gameObject, false);
                             }
                             break;
                         }
@@ -473,7 +473,7 @@ namespace Belerophon
                 try
                 {
                     // The sound follows the ship volume setting only as it stands at setup time.
-                    reactorSound.audio = this.gameObject.AddComponent<AudioSource>();
+                    reactorSound.audio = reactorSound.audio ?? this.gameObject.AddComponent<AudioSource>();
                     reactorSound.audio.volume = GameSettings.SHIP_VOLUME;
                     reactorSound.audio.Stop();
                     reactorSound.audio.clip = GameDatabase.Instance.GetAudioClip("SciFi/LCARS_Plugin/sounds/Belerophon_Reactor");
@@ -564,8 +564,9 @@ namespace Belerophon
             // Door1 open
 
             Transform Door1Transform = vessel.rootPart.FindModelTransform("Door1");
-            // Each door is tested in turn and the later ones overwrite DoorID, so when two doors
-            // are in range the one checked last wins (order 1, 2, 3, 4, 5, 6, 8, 9). Assumes the
+            // Each door is tested in turn and, while every door is closed, the later ones
+            // overwrite DoorID, so when two doors are in range the one checked last wins (order 1,
+            // 2, 3, 4, 5, 6, 8, 9); an open door keeps its DoorID until it closes. Assumes the
             // model has every named transform.
             dist = Vector3.Distance(Door1Transform.position, labCoordsBase.position);
             closestDistance = (dist < closestDistance) ? dist : closestDistance;
@@ -574,7 +575,7 @@ namespace Belerophon
             if (dist < 1.5f)
             {
                 openDoor = true;
-                DoorID = "1";
+                DoorID = (doorState == 0) ? "1" : DoorID;
                 Debug.Log("Belerophon Update:  Door1 ");
             }
 
@@ -587,7 +588,7 @@ namespace Belerophon
             if (dist < 1.5f)
             {
                 openDoor = true;
-                DoorID = "2";
+                DoorID = (doorState == 0) ? "2" : DoorID;
                 Debug.Log("Belerophon Update:  Door2 ");
             }
 
@@ -600,7 +601,7 @@ namespace Belerophon
             if (dist < 1.5f)
             {
                 openDoor = true;
-                DoorID = "3";
+                DoorID = (doorState == 0) ? "3" : DoorID;
                 Debug.Log("Belerophon Update:  Door3 ");
             }
 
@@ -613,7 +614,7 @@ namespace Belerophon
             if (dist < 1.5f)
             {
                 openDoor = true;
-                DoorID = "4";
+                DoorID = (doorState == 0) ? "4" : DoorID;
                 Debug.Log("Belerophon Update:  Door4 ");
             }
 
@@ -627,7 +628,7 @@ namespace Belerophon
             if (dist < 3f)
             {
                 openDoor = true;
-                DoorID = "5";
+                DoorID = (doorState == 0) ? "5" : DoorID;
                 Debug.Log("Belerophon Update:  Door5 ");
             }
 
@@ -640,7 +641,7 @@ namespace Belerophon
             if (dist < 1.5f)
             {
                 openDoor = true;
-                DoorID = "6";
+                DoorID = (doorState == 0) ? "6" : DoorID;
                 Debug.Log("Belerophon Update:  Door6 ");
             }
             // Door8 open  (OuterHatch)
@@ -652,7 +653,7 @@ namespace Belerophon
             if (dist < 1.5f)
             {
                 openDoor = true;
-                DoorID = "8";
+                DoorID = (doorState == 0) ? "8" : DoorID;
                 Debug.Log("Belerophon Update:  Door8 ");
             }
 
@@ -665,7 +666,7 @@ namespace Belerophon
             if (dist < 1.5f)
             {
                 openDoor = true;
-                DoorID = "9";
+                DoorID = (doorState == 0) ? "9" : DoorID;
                 Debug.Log("Belerophon Update:  Door9 ");
             }
 
@@ -1006,15 +1007,15 @@ namespace Belerophon
         }
 
         /// <summary>
-        /// Shows the replicator controls while LCARS is on, otherwise a button that finds the drive
-        /// again and turns it on. The same connect block appears in the engineering, scanner and
-        /// reactor panels.
+        /// Shows the replicator controls while LCARS is installed and on, otherwise a button that
+        /// finds the drive again and, if there is one, turns it on. The same connect block appears
+        /// in the engineering, scanner and reactor panels.
         /// </summary>
         private void ReplicatorManagementWindow_GUI(int ReplicatorManagementWindowID)
         {
             GUILayout.BeginVertical(GUILayout.Width(280));
             GUILayout.Label("Replicator ToDo", GUILayout.Width(280));
-            if (LCARSRef.gravityEnabled)
+            if (LCARS_is_installed && LCARSRef.gravityEnabled)
             {
                 repStat.GUI(ReplicatorTransform);
             }
@@ -1029,10 +1030,10 @@ namespace Belerophon
                     if (LCARSRef != null)
                     {
                         LCARS_is_installed = true;
+                        LCARSRef.gravityEnabled = true;
+                        // The connect sound comes from the reactor node, whichever panel is open.
+                        LCARSRef.audLib.play("LCARS_ImpulseOn", ReactorCoreManagementNode.gameObject, false);
                     }
-                    LCARSRef.gravityEnabled = true;
-                    // The connect sound comes from the reactor node, whichever panel is open.
-                    LCARSRef.audLib.play("LCARS_ImpulseOn", ReactorCoreManagementNode.gameObject, false);
                 }
             }
             GUILayout.EndVertical();
@@ -1046,7 +1047,7 @@ namespace Belerophon
         {
             GUILayout.BeginVertical(GUILayout.Width(280));
             GUILayout.Label("Engeneering:", GUILayout.Width(280));
-            if (LCARSRef.gravityEnabled)
+            if (LCARS_is_installed && LCARSRef.gravityEnabled)
             {
                 if (systemSelect != null)
                 {
@@ -1144,9 +1145,9 @@ namespace Belerophon
                     if (LCARSRef != null)
                     {
                         LCARS_is_installed = true;
+                        LCARSRef.gravityEnabled = true;
+                        LCARSRef.audLib.play("LCARS_ImpulseOn", ReactorCoreManagementNode.gameObject, false);
                     }
-                    LCARSRef.gravityEnabled = true;
-                    LCARSRef.audLib.play("LCARS_ImpulseOn", ReactorCoreManagementNode.gameObject, false);
                 }
             }
             GUILayout.EndVertical();
@@ -1169,7 +1170,7 @@ namespace Belerophon
         {
             GUILayout.BeginVertical(GUILayout.Width(280));
             GUILayout.Label("Sensor Array", GUILayout.Width(280));
-            if (LCARSRef.gravityEnabled)
+            if (LCARS_is_installed && LCARSRef.gravityEnabled)
             {
                 LCARSRef.SA.GUI();
             }
@@ -1182,9 +1183,9 @@ namespace Belerophon
                     if (LCARSRef != null)
                     {
                         LCARS_is_installed = true;
+                        LCARSRef.gravityEnabled = true;
+                        LCARSRef.audLib.play("LCARS_ImpulseOn", ReactorCoreManagementNode.gameObject, false);
                     }
-                    LCARSRef.gravityEnabled = true;
-                    LCARSRef.audLib.play("LCARS_ImpulseOn", ReactorCoreManagementNode.gameObject, false);
                 }
             }
             GUILayout.EndVertical();
@@ -1198,7 +1199,7 @@ namespace Belerophon
         {
             GUILayout.BeginVertical(GUILayout.Width(280));
             GUILayout.Label("Reactor Core Management");
-            if (LCARSRef.gravityEnabled)
+            if (LCARS_is_installed && LCARSRef.gravityEnabled)
             {
                 if (systemSelect != null)
                 {
@@ -1258,9 +1259,9 @@ namespace Belerophon
                     if (LCARSRef != null)
                     {
                         LCARS_is_installed = true;
+                        LCARSRef.gravityEnabled = true;
+                        LCARSRef.audLib.play("LCARS_ImpulseOn", ReactorCoreManagementNode.gameObject, false);
                     }
-                    LCARSRef.gravityEnabled = true;
-                    LCARSRef.audLib.play("LCARS_ImpulseOn", ReactorCoreManagementNode.gameObject, false);
                 }
             }
             GUILayout.EndVertical();

@@ -78,6 +78,13 @@ public class BelerophonTests
         Assert.Equal(("Belerophon_Reactor", true, 0.5f), (audio.clip.name, audio.loop, audio.volume));
         ship.Drive.gravityEnabled = true;
         Assert.Contains("sound Belerophon_Reactor plays from Belerophon, looping", Tick());
+        ship = new Ship(drive: false);
+        ship.Vessel.altitude = 80;
+        ship.Start();
+        Tick();
+        audio = ship.Module.reactorSound.audio;
+        Tick(2);
+        Assert.Same(audio, ship.Module.reactorSound.audio);
     }
 
     [Fact]
@@ -137,6 +144,15 @@ public class BelerophonTests
         Tick();
         ship.Goto("Door2");
         Assert.Contains("animation Door2 plays on Door2\nsound Belerophon_smallDoor plays from Door2\n", Tick());
+        Away();
+        Tick(2);
+        ship.Root.FindModelTransform("Door2").position = new Vector3(2, 0, 0);
+        At("Door1", -1);
+        Assert.Contains("animation Door1 plays", Tick());
+        At("Door1", 1);
+        Tick();
+        Away();
+        Assert.Contains("animation Door1c plays on Door1\n", Tick());
     }
 
     [Fact]
@@ -290,6 +306,14 @@ public class BelerophonTests
             Assert.Contains("Connection to LCARS is disabled!\n[Connect with LCARS]\nsound LCARS_ImpulseOn plays from ReactorCoreManagementNode\n",
                 Gui("Connect with LCARS"));
             Assert.True(ship.Drive.gravityEnabled);
+        }
+        ship = new Ship(drive: false);
+        ship.Vessel.altitude = 80;
+        ship.Start();
+        foreach (var node in new[] { "Replicator1Station", "EngeneeringStation", "ScannerStation", "ReactorCoreManagementNode" })
+        {
+            Eva(node);
+            Assert.EndsWith("Connection to LCARS is disabled!\n[Connect with LCARS]\n", Gui("Connect with LCARS"));
         }
     }
 

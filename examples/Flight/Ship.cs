@@ -25,7 +25,8 @@ public class Ship
     public readonly Belerophon.Belerophon Module;
     public readonly LCARS_ImpulseDrive Drive;
 
-    public Ship()
+    /// <param name="drive">false leaves the LCARS drive off the ship.</param>
+    public Ship(bool drive = true)
     {
         HighLogic.LoadedSceneIsEditor = false;
         CameraManager.Instance.currentCameraMode = CameraManager.CameraMode.Flight;
@@ -52,14 +53,17 @@ public class Ship
         Root.model.Add(legs);
 
         Module = Root.AddModule<Belerophon.Belerophon>();
-        Drive = Root.AddModule<LCARS_ImpulseDrive>();
-        Drive.PowSys.Generators["Warp Core"] = 1200;
-        Drive.PowSys.Generators["Fusion Reactor"] = 300;
-        Drive.PowSys.MainSystems["Impulse Engines"] = 800;
-        Drive.PowSys.MainSystems["Deflector Shields"] = 500;
-        Drive.PowSys.SubSystems["Replicators"] = 120;
-        Drive.PowSys.SubSystems["Sensor Array"] = 60;
-        Drive.PowSys.SubSystems["Holodeck"] = 90;
+        if (drive)
+        {
+            Drive = Root.AddModule<LCARS_ImpulseDrive>();
+            Drive.PowSys.Generators["Warp Core"] = 1200;
+            Drive.PowSys.Generators["Fusion Reactor"] = 300;
+            Drive.PowSys.MainSystems["Impulse Engines"] = 800;
+            Drive.PowSys.MainSystems["Deflector Shields"] = 500;
+            Drive.PowSys.SubSystems["Replicators"] = 120;
+            Drive.PowSys.SubSystems["Sensor Array"] = 60;
+            Drive.PowSys.SubSystems["Holodeck"] = 90;
+        }
 
         Cargo = NewPart(Vessel, "CargoBay");
         Cargo.mass = 15;
