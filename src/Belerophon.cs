@@ -556,10 +556,6 @@ namespace Belerophon
             {
                 closestDistance = 1000f;
             }
-            else
-            {
-                closestDistance = closestDistance;
-            }
 
             // Door1 open
 
