@@ -547,7 +547,7 @@ namespace Belerophon
             }
 
             Debug.Log("Belerophon Update:  3 ");
-            var labCoordsBase = FlightGlobals.ActiveVessel.rootPart.transform;
+            var kerbalTransform = FlightGlobals.ActiveVessel.rootPart.transform;
             lastFixedstart = Time.time;
             openDoor = false;
             // closestDistance starts over only while all doors are closed. During an open or close
@@ -564,7 +564,7 @@ namespace Belerophon
             // overwrite DoorID, so when two doors are in range the one checked last wins (order 1,
             // 2, 3, 4, 5, 6, 8, 9); an open door keeps its DoorID until it closes. Assumes the
             // model has every named transform.
-            dist = Vector3.Distance(Door1Transform.position, labCoordsBase.position);
+            dist = Vector3.Distance(Door1Transform.position, kerbalTransform.position);
             closestDistance = (dist < closestDistance) ? dist : closestDistance;
             Debug.Log("Belerophon Update:  Door1 dist=" + dist);
             // Small doors open within 1.5 m of the kerbal's root transform.
@@ -578,7 +578,7 @@ namespace Belerophon
             // Door2 open
 
             Transform Door2Transform = vessel.rootPart.FindModelTransform("Door2");
-            dist = Vector3.Distance(Door2Transform.position, labCoordsBase.position);
+            dist = Vector3.Distance(Door2Transform.position, kerbalTransform.position);
             closestDistance = (dist < closestDistance) ? dist : closestDistance;
             Debug.Log("Belerophon Update:  Door2 dist=" + dist);
             if (dist < 1.5f)
@@ -591,7 +591,7 @@ namespace Belerophon
             // Door3 open
 
             Transform Door3Transform = vessel.rootPart.FindModelTransform("Door3");
-            dist = Vector3.Distance(Door3Transform.position, labCoordsBase.position);
+            dist = Vector3.Distance(Door3Transform.position, kerbalTransform.position);
             closestDistance = (dist < closestDistance) ? dist : closestDistance;
             Debug.Log("Belerophon Update:  Door3 dist=" + dist);
             if (dist < 1.5f)
@@ -604,7 +604,7 @@ namespace Belerophon
             // Door4 open
 
             Transform Door4Transform = vessel.rootPart.FindModelTransform("Door4");
-            dist = Vector3.Distance(Door4Transform.position, labCoordsBase.position);
+            dist = Vector3.Distance(Door4Transform.position, kerbalTransform.position);
             closestDistance = (dist < closestDistance) ? dist : closestDistance;
             Debug.Log("Belerophon Update:  Door4 dist=" + dist);
             if (dist < 1.5f)
@@ -617,7 +617,7 @@ namespace Belerophon
             // Door5 open   (larger radius)
 
             Transform Door5Transform = vessel.rootPart.FindModelTransform("Door5");
-            dist = Vector3.Distance(Door5Transform.position, labCoordsBase.position);
+            dist = Vector3.Distance(Door5Transform.position, kerbalTransform.position);
             closestDistance = (dist < closestDistance) ? dist : closestDistance;
             Debug.Log("Belerophon Update:  Door5 dist=" + dist);
             // The large door reacts at 3 m, twice the small-door radius.
@@ -631,7 +631,7 @@ namespace Belerophon
             // Door6 open
 
             Transform Door6Transform = vessel.rootPart.FindModelTransform("Door6");
-            dist = Vector3.Distance(Door6Transform.position, labCoordsBase.position);
+            dist = Vector3.Distance(Door6Transform.position, kerbalTransform.position);
             closestDistance = (dist < closestDistance) ? dist : closestDistance;
             Debug.Log("Belerophon Update:  Door6 dist=" + dist);
             if (dist < 1.5f)
@@ -643,7 +643,7 @@ namespace Belerophon
             // Door8 open  (OuterHatch)
 
             Transform Door8Transform = vessel.rootPart.FindModelTransform("OuterHatch");
-            dist = Vector3.Distance(Door8Transform.position, labCoordsBase.position);
+            dist = Vector3.Distance(Door8Transform.position, kerbalTransform.position);
             closestDistance = (dist < closestDistance) ? dist : closestDistance;
             Debug.Log("Belerophon Update:  Door8 dist=" + dist);
             if (dist < 1.5f)
@@ -656,7 +656,7 @@ namespace Belerophon
             // Door9 open (InnerHatch)
 
             Transform Door9Transform = vessel.rootPart.FindModelTransform("InnerHatch");
-            dist = Vector3.Distance(Door9Transform.position, labCoordsBase.position);
+            dist = Vector3.Distance(Door9Transform.position, kerbalTransform.position);
             closestDistance = (dist < closestDistance) ? dist : closestDistance;
             Debug.Log("Belerophon Update:  Door9 dist=" + dist);
             if (dist < 1.5f)
@@ -712,7 +712,7 @@ namespace Belerophon
             // engineering, replicator 1, replicator 2, scanner, reactor, so a later node in range
             // overrides an earlier one.
             ScienceStationManagementNode = vessel.rootPart.FindModelTransform("ScienceStation");
-            dist = Vector3.Distance(ScienceStationManagementNode.position, labCoordsBase.position);
+            dist = Vector3.Distance(ScienceStationManagementNode.position, kerbalTransform.position);
 
             if (dist < 1f)
             {
@@ -758,7 +758,7 @@ namespace Belerophon
             Debug.Log("Belerophon Update:  6 ");
 
             EngeneeringStationManagementNode = vessel.rootPart.FindModelTransform("EngeneeringStation");
-            dist = Vector3.Distance(EngeneeringStationManagementNode.position, labCoordsBase.position);
+            dist = Vector3.Distance(EngeneeringStationManagementNode.position, kerbalTransform.position);
             if (dist < 1f)
             {
                 if (!sound5_was_played)
@@ -798,7 +798,7 @@ namespace Belerophon
             Debug.Log("Belerophon Update:  7 ");
 
             Replicator1StationManagementNode = vessel.rootPart.FindModelTransform("Replicator1Station");
-            dist = Vector3.Distance(Replicator1StationManagementNode.position, labCoordsBase.position);
+            dist = Vector3.Distance(Replicator1StationManagementNode.position, kerbalTransform.position);
             if (dist < 1f)
             {
                 if (!sound7_was_played)
@@ -840,7 +840,7 @@ namespace Belerophon
             Debug.Log("Belerophon Update:  8 ");
 
             Replicator2StationManagementNode = vessel.rootPart.FindModelTransform("Replicator2Station");
-            dist = Vector3.Distance(Replicator2StationManagementNode.position, labCoordsBase.position);
+            dist = Vector3.Distance(Replicator2StationManagementNode.position, kerbalTransform.position);
             if (dist < 1f)
             {
                 if (!sound9_was_played)
@@ -880,7 +880,7 @@ namespace Belerophon
             Debug.Log("Belerophon Update:  9 ");
 
             ScannerStationManagementNode = vessel.rootPart.FindModelTransform("ScannerStation");
-            dist = Vector3.Distance(ScannerStationManagementNode.position, labCoordsBase.position);
+            dist = Vector3.Distance(ScannerStationManagementNode.position, kerbalTransform.position);
             if (dist < 1f)
             {
                 if (!sound11_was_played)
@@ -919,7 +919,7 @@ namespace Belerophon
             Debug.Log("Belerophon Update:  10 ");
 
             ReactorCoreManagementNode = vessel.rootPart.FindModelTransform("ReactorCoreManagementNode");
-            dist = Vector3.Distance(ReactorCoreManagementNode.position, labCoordsBase.position);
+            dist = Vector3.Distance(ReactorCoreManagementNode.position, kerbalTransform.position);
             if (dist < 1f)
             {
                 // Unlike the other stations, the reactor sets its sound flags only together with
